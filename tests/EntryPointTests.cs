@@ -70,7 +70,8 @@ namespace Tests
                 logger.Error("error");
                 logger.Information("information");
                 logger.Warning("warning");
-                logger.Fatal(failure, "fatal");
+                logger.Fatal(failure, "fatal with exception");
+                logger.Fatal("fatal");
                 logger.Debug("debug");
             }
 
@@ -81,7 +82,8 @@ namespace Tests
                     ("Error", "error", null),
                     ("Info", "information", null),
                     ("Warn", "warning", null),
-                    ("Warn", "fatal", null),
+                    ("Error", "fatal with exception", failure),
+                    ("Error", "fatal", null),
                     ("Warn", "debug", (Exception)null),
                 },
                 lines);

@@ -26,15 +26,15 @@ namespace Plugin.LogEventSinks
         {
             var logEventMessage = logEvent.RenderMessage(_formatProvider);
 
-            // The exception is forwarded only for Error; at other levels it is dropped and only
+            // The exception is forwarded for Error and Fatal; at other levels it is dropped and only
             // the rendered message remains.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(logEventMessage, logEvent.Exception);
                 return;
             }
 
-            if (logEvent.Level == LogEventLevel.Error)
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(logEventMessage);
                 return;
